@@ -299,13 +299,10 @@ namespace BookmarkMemoPlayer.Models
         /// <returns></returns>
         public Bookmark Duplicate(TimeSpan startpos, TimeSpan turningpos, int rotation, bool flag, bool dummy, BitmapImage thumbnail)
         {
-            // The arguments written as "StartPos = startpos" and similar are assignments to this
-            // instance. They overwrite its own values before the copy is built, so the source
-            // bookmark ends up with the same new values as the copy.
             return new Bookmark(
                 Id, FileId, FilePath,
-                StartPos = startpos, TurningPos = turningpos, Rotation = rotation, Speed, Flag = flag, Dummy = dummy,
-                Thumbnail = thumbnail,
+                startpos, turningpos, rotation, Speed, flag, dummy,
+                thumbnail,
                 Favorite, Memo
             )
             {

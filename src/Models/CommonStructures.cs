@@ -167,4 +167,68 @@ namespace BookmarkMemoPlayer.Models
             }
         }
     }
+
+    /// <summary>
+    /// ファイル情報のDB上のIDとパスの組
+    /// </summary>
+    public class IdPath
+    {
+        public int ID { get; set; }
+        public string Path { get; set; }
+    }
+
+    /// <summary>
+    /// 付け替え前と後のファイル情報のID
+    /// </summary>
+    public class NumberPair
+    {
+        public int OldID { get; set; }
+        public int NewID { get; set; }
+    }
+
+    /// <summary>
+    /// ファイル一覧の1行。パスをNaturalComparerの順で並べる
+    /// </summary>
+    public class ListViewPathItem : IComparable<ListViewPathItem>
+    {
+        public bool Selected { get; set; }
+        public int Id { get; set; }
+        public string Path { get; set; }
+        public bool Hidden { get; set; }
+
+        public int CompareTo(ListViewPathItem other)
+        {
+            return NaturalComparer.Default.Compare(Path, other.Path);
+        }
+    }
+
+    /// <summary>
+    /// ファイルの同一性の判定に使うファイル情報。
+    /// 日時はfiletableと同じくUnix秒で持つ
+    /// </summary>
+    public class MyFileInfo
+    {
+        public int Id { get; set; }
+        public string FullPath { get; set; }
+        public long Size { get; set; }
+        public long CreationTime { get; set; }
+        public long LastWriteTime { get; set; }
+        public string Hash { get; set; }
+
+        public MyFileInfo()
+        {
+        }
+
+        /// <summary>
+        /// ディスク上のファイルからパス、サイズ、日時を読み込む。Hashは必要なときに求める
+        /// </summary>
+        public MyFileInfo(string path)
+        {
+            var info = new FileInfo(path);
+            FullPath = path;
+            Size = info.Length;
+            CreationTime = new DateTimeOffset(info.CreationTimeUtc).ToUnixTimeSeconds();
+            LastWriteTime = new DateTimeOffset(info.LastWriteTimeUtc).ToUnixTimeSeconds();
+        }
+    }
 }
