@@ -68,6 +68,7 @@ namespace BookmarkMemoPlayer.Models
                 catch (Exception e)
                 {
                     _ = MessageBox.Show(e.Message);
+                    return;
                 }
 
                 using var command = connection.CreateCommand();
@@ -451,10 +452,9 @@ namespace BookmarkMemoPlayer.Models
             _ = cmd.Parameters.Add(new SQLiteParameter("@width", media.Width));
             _ = cmd.Parameters.Add(new SQLiteParameter("@height", media.Height));
             _ = cmd.Parameters.Add(new SQLiteParameter("@size", media.Size));
-            var offset = new TimeSpan(9, 0, 0);
-            var creationtime = new DateTimeOffset(media.CreationTime.Ticks, offset).ToUnixTimeSeconds();
+            var creationtime = new DateTimeOffset(media.CreationTime).ToUnixTimeSeconds();
             _ = cmd.Parameters.Add(new SQLiteParameter("@creationtime", creationtime));
-            var lastWriteTime = new DateTimeOffset(media.LastWriteTime.Ticks, offset).ToUnixTimeSeconds();
+            var lastWriteTime = new DateTimeOffset(media.LastWriteTime).ToUnixTimeSeconds();
             _ = cmd.Parameters.Add(new SQLiteParameter("@lastwritetime", lastWriteTime));
             _ = cmd.Parameters.Add(new SQLiteParameter("@hash", media.Hash));
             _ = cmd.Parameters.Add(new SQLiteParameter("@skipover", (media.SkipOver ? 1 : 0)));
@@ -799,7 +799,7 @@ namespace BookmarkMemoPlayer.Models
                         _ = int.TryParse(reader["duration"].ToString(), out var duration);
                         _ = int.TryParse(reader["width"].ToString(), out var width);
                         _ = int.TryParse(reader["height"].ToString(), out var height);
-                        _ = int.TryParse(reader["size"].ToString(), out var size);
+                        _ = long.TryParse(reader["size"].ToString(), out var size);
                         _ = long.TryParse(reader["creationtime"].ToString(), out var creationtime);
                         _ = long.TryParse(reader["lastwritetime"].ToString(), out var lastwritetime);
                         var hash = reader["hash"].ToString();
