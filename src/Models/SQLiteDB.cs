@@ -509,9 +509,7 @@ namespace BookmarkMemoPlayer.Models
                 {
                     dropedFileInfo.Hash = BinaryRead.GetHash(file);
 
-                    var list = GetFileDataFromDBByHash(con, dropedFileInfo, out var isCopy);
-
-                    var fInfoFiltered = list;
+                    var fInfoFiltered = GetFileDataFromDBByHash(con, dropedFileInfo, out var isCopy);
                     if (fInfoFiltered.Count > 0)
                     {
                         //ハッシュ一致ファイルあり
@@ -732,9 +730,8 @@ namespace BookmarkMemoPlayer.Models
         private static string CreateConnectionString()
         {
             var builder = new SQLiteConnectionStringBuilder();
-            var _source = _connectionString;
             var num = "Data Source=".Length;
-            builder.DataSource = _source.Substring(num, _source.Length - num);
+            builder.DataSource = _connectionString.Substring(num, _connectionString.Length - num);
             builder.Version = 3;
             builder.LegacyFormat = false;
             builder.SyncMode = SynchronizationModes.Normal;
